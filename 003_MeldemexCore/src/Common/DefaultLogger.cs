@@ -1,0 +1,39 @@
+using System;
+
+namespace Meldemex.Core.Common
+{
+    /// <summary>
+    /// Every method body is empty, so messages and exceptions passed here, such as XmlHelper load
+    /// failures, are discarded.
+    /// </summary>
+    public class DefaultLogger
+    {
+        public static void Debug(string logNa, string clearingMemoryGcCollect)
+        {
+        }
+
+        public static void DebugFormat(string logNa, string usingMemoryPoolForByteArrayOfSizePointerAddr, params object[] args)
+        {
+        }
+
+        public static void Info(string logName, string s)
+        {
+        }
+
+        public static void Error(string logName, string p1)
+        {
+        }
+
+        public static void Error(string logName, Exception ex, string p1)
+        {
+        }
+
+        public static void ErrorFormat(string logName, Exception exception, string format, params object[] args)
+        {
+        }
+
+        public static void Warn(string logName, string s)
+        {
+        }
+    }
+}
