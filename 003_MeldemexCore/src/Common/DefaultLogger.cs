@@ -16,6 +16,14 @@ namespace Meldemex.Core.Common
         {
         }
 
+        /// <summary>
+        /// Debug messages are discarded like all others, so callers can skip building them.
+        /// </summary>
+        public static bool IsDebugEnabled(string logName)
+        {
+            return false;
+        }
+
         public static void Info(string logName, string s)
         {
         }
