@@ -35,7 +35,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
         private string _currentLoggerFilter;
         private string _currentThreadFilter;
         private IList<string> _currentLogLevelFilter;
-        private const string DateFormat = "MM/dd/yyyy HH:mm:ss.fff";
+        internal const string DateFormat = "MM/dd/yyyy HH:mm:ss.fff";
         public EventHandler<string> FilteredByThread;
         public EventHandler<string> FilteredByLogger;
         private bool _lastSortDesc;
@@ -135,6 +135,9 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
 
         internal void CalculateImageDisplayTimes()
         {
+            var startValues = new List<string>() { "Showing preview image for:", "Saving study and showing real image for:" };
+            var endValues = new List<string>() { "Time to show preview image:", "Time to SaveStudy:" };
+            CalculateTimes(startValues, endValues, "Image Display Time");
         }
 
         internal void CalculateAcquisitionTimes()
@@ -1664,7 +1667,6 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
                 this.TimeDiff,
                 this.versionDataGridViewTextBoxColumn,
                 this.userDataGridViewTextBoxColumn});
-            this.dataGridView1.DataSource = this.logEventBindingSource;
             dataGridViewCellStyle1.Alignment = DataGridViewContentAlignment.MiddleLeft;
             dataGridViewCellStyle1.BackColor = SystemColors.Window;
             dataGridViewCellStyle1.Font = new Font("Microsoft Sans Serif", 12F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
@@ -1685,6 +1687,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
             dataGridViewCellStyle2.SelectionForeColor = SystemColors.HighlightText;
             dataGridViewCellStyle2.WrapMode = DataGridViewTriState.True;
             this.dataGridView1.RowHeadersDefaultCellStyle = dataGridViewCellStyle2;
+            this.dataGridView1.RowTemplate = new DataGridViewRow { Height = 24 };
             this.dataGridView1.Size = new Size(593, 351);
             this.dataGridView1.TabIndex = 2;
             this.dataGridView1.CellFormatting += new DataGridViewCellFormattingEventHandler(this.HandleDataGridView1CellFormatting);

@@ -18,7 +18,6 @@ using Meldemex.Core.Common.LinqKit;
 using Meldemex.Core.Utilities.Log4NetFileComparer.Forms;
 using Meldemex.Core.Utilities.Log4NetFileComparer.LogFileParser;
 using Meldemex.Core.Utilities.Log4NetFileComparer.Properties;
-using XmlSerializationHelper = Meldemex.Core.Common.XmlSerializationHelper;
 
 namespace Meldemex.Core.Utilities.Log4NetFileComparer
 {
@@ -326,7 +325,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
 
         if (!string.IsNullOrEmpty(Settings.Default.LastFilterValue))
         {
-          this.filterToolStripButton.Text = Settings.Default.LastFilterValue;
+          this.loggerToolStripComboBox.Text = Settings.Default.LastFilterValue;
         }
       }
       catch (Exception exception)
@@ -470,7 +469,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
       }
 
       Settings.Default.LastOpenFiles = openFiles.ToString();
-      Settings.Default.LastFilterValue = this.filterToolStripButton.Text;
+      Settings.Default.LastFilterValue = this.loggerToolStripComboBox.Text;
 
       var searchValues = new StringBuilder();
       foreach (var item in this.searchToolStripComboBox.Items)
