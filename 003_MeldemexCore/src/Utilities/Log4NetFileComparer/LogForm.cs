@@ -935,7 +935,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
             }
 
             var tempRememberedLines = rememberedLines ?? new List<int>();
-            if (!logger.IsNullOrWhiteSpace())
+            if (!logger.IsNullOrWhiteSpace() && !logger.EqualsIgnoreCase("ALL"))
             {
                 var loggers = SplitCsv(logger, true).ToList();
                 var removeLoggers = loggers.Where(x => x.StartsWith("-")).Select(x => x.Substring(1)).ToList();
@@ -967,7 +967,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
                 }
             }
 
-            if (!thread.IsNullOrWhiteSpace())
+            if (!thread.IsNullOrWhiteSpace() && !thread.EqualsIgnoreCase("ALL"))
             {
                 // Thread names must match exactly and case-sensitively. Values after splitting are
                 // not trimmed, so "1, 2" looks for " 2".

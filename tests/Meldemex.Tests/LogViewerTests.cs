@@ -1,0 +1,290 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Meldemex.Core.Utilities.Log4NetFileComparer;
+using Meldemex.Core.Utilities.Log4NetFileComparer.Forms;
+using Xunit;
+
+namespace Meldemex.Tests
+{
+    /// <summary>
+    /// Drives Log4NetFileComparer's MainForm and LogForm as a user would, under an X display.
+    /// </summary>
+    public class LogViewerTests
+    {
+        private static readonly string[] StandardRows =
+        {
+            "App.Startup|INFO|UI|Application started",
+            "App.Acquisition|DEBUG|7|Setting receptor state to: Acquiring, from: Ready",
+            "App.Acquisition|DEBUG|7|Starting correction",
+            "App.Acquisition|ERROR|7|FinishAcquisition start",
+            "App.Acquisition|DEBUG|7|FinishAcquisition end",
+            "Viewer.Draw|INFO|UI|send acq complete",
+            "Viewer.Draw|DEBUG|UI|Time to SaveStudy: 10",
+            "Viewer.Loader|INFO|UI|LoadStudy Start",
+            "Viewer.Loader|WARN|9|LoadStudy End",
+        };
+
+        private static MainForm Start(params string[] files)
+        {
+            Program.CommandLineArgs = files;
+            var mainForm = new MainForm();
+            mainForm.Show();
+            Ui.Pump();
+            return mainForm;
+        }
+
+        private static void Close(MainForm mainForm)
+        {
+            mainForm.Close();
+            mainForm.Dispose();
+            Ui.Pump();
+        }
+
+        private static LogForm LogOf(MainForm mainForm, int index = 0)
+        {
+            return mainForm.MdiChildren.OfType<LogForm>().ElementAt(index);
+        }
+
+        private static T Field<T>(object target, string name)
+        {
+            var type = target.GetType();
+            while (type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance) == null)
+            {
+                type = type.BaseType;
+            }
+
+            return (T)type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+        }
+
+        private static void Call(object target, string name, params object[] args)
+        {
+            target.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, args);
+        }
+
+        private static DataGridView Grid(LogForm logForm)
+        {
+            return Field<DataGridView>(logForm, "dataGridView1");
+        }
+
+        private static List<string> Cells(LogForm logForm, string columnName)
+        {
+            return Grid(logForm).Rows.Cast<DataGridViewRow>().Select(x => x.Cells[columnName].FormattedValue?.ToString()).ToList();
+        }
+
+        private static List<int> RowNumbers(LogForm logForm)
+        {
+            return Cells(logForm, "RowNumber").Select(int.Parse).ToList();
+        }
+
+        private static int CurrentRowNumber(LogForm logForm)
+        {
+            return logForm.GetLogEventRow(Grid(logForm).CurrentRow).RowNumber;
+        }
+
+        private static void Select(LogForm logForm, params int[] rowIndexes)
+        {
+            var grid = Grid(logForm);
+            grid.ClearSelection();
+            grid.CurrentCell = grid[1, rowIndexes[0]];
+            foreach (var rowIndex in rowIndexes)
+            {
+                grid.Rows[rowIndex].Selected = true;
+            }
+        }
+
+        [Fact]
+        public void OpensBothFileShapesFromTheCommandLineAndTheOpenDialog()
+        {
+            Ui.Run(() =>
+            {
+                var folder = Ui.NewFolder();
+                var lines = Ui.WriteLog(folder, "lines.xml", StandardRows);
+                var document = Path.Combine(folder, "export.xml");
+                File.WriteAllText(document, "<?xml version=\"1.0\" standalone=\"yes\"?>\n<Log4NetEventsDataSet xmlns=\"http://tempuri.org/Log4NetEvents.xsd\">\n"
+                    + "<LogEvent logger=\"Export.One\" timestamp=\"2024-03-01T10:00:00.000Z\" level=\"INFO\" thread=\"1\" version=\"2.0\"><message>first</message></LogEvent>\n"
+                    + "<LogEvent logger=\"Export.Two\" timestamp=\"2024-03-01T10:00:02.500Z\" level=\"INFO\" thread=\"1\" version=\"2.1\"><message>second</message></LogEvent>\n</Log4NetEventsDataSet>");
+
+                var mainForm = Start(lines);
+                var first = LogOf(mainForm);
+                Assert.Equal(FormWindowState.Maximized, first.WindowState);
+                Assert.Equal(Path.Combine(Path.GetFileName(folder), "lines.xml") + " (1.2.0)", first.Text);
+                Assert.Equal(Enumerable.Range(0, 9).ToList(), RowNumbers(first));
+                Assert.Equal("send acq complete", Cells(first, "messageDataGridViewTextBoxColumn")[5]);
+
+                Ui.AnswerNextDialog("Open", document);
+                Field<ToolStripButton>(mainForm, "openToolStripButton").PerformClick();
+                Ui.Pump();
+                var second = LogOf(mainForm, 1);
+                Assert.Equal(Path.Combine(Path.GetFileName(folder), "export.xml") + " (2.0, 2.1)", second.Text);
+                Assert.Equal(new[] { "Export.One", "Export.Two" }, Cells(second, "loggerDataGridViewTextBoxColumn"));
+                Assert.Equal(new[] { "0.00", "2500.00" }, Cells(second, "TimeDiff"));
+                Assert.All(mainForm.MdiChildren, x => Assert.Equal(FormWindowState.Normal, x.WindowState));
+                Assert.NotEqual(first.Left, second.Left);
+                Close(mainForm);
+            });
+        }
+
+        [Fact]
+        public void TimeDiffStartsAtTheFirstRowOrTheChosenRow()
+        {
+            Ui.Run(() =>
+            {
+                var mainForm = Start(Ui.WriteLog(Ui.NewFolder(), "log.xml", StandardRows));
+                var logForm = LogOf(mainForm);
+                Assert.Equal("3000.00", Cells(logForm, "TimeDiff")[3]);
+
+                Select(logForm, 2);
+                Field<ToolStripButton>(mainForm, "setSelectedTimeToolStripButton").PerformClick();
+                Assert.Equal(new[] { "-2000.00", "-1000.00", "0.00" }, Cells(logForm, "TimeDiff").Take(3));
+                Close(mainForm);
+            });
+        }
+
+        [Fact]
+        public void FiltersByLoggerRulesThreadAndLevel()
+        {
+            Ui.Run(() =>
+            {
+                var mainForm = Start(Ui.WriteLog(Ui.NewFolder(), "log.xml", StandardRows));
+                var logForm = LogOf(mainForm);
+                var loggerBox = Field<ToolStripComboBox>(mainForm, "loggerToolStripComboBox");
+                var filterButton = Field<ToolStripButton>(mainForm, "filterToolStripButton");
+                void FilterLogger(string text)
+                {
+                    loggerBox.Text = text;
+                    filterButton.PerformClick();
+                }
+
+                FilterLogger("Loader,correction");
+                Assert.Equal(new[] { 2, 7, 8 }, RowNumbers(logForm));
+                Assert.Contains("Loader,correction", loggerBox.Items.Cast<string>());
+
+                FilterLogger("+Viewer,Study");
+                Assert.Equal(new[] { 6, 7, 8 }, RowNumbers(logForm));
+
+                FilterLogger("Viewer,-Draw");
+                Assert.Equal(new[] { 7, 8 }, RowNumbers(logForm));
+
+                FilterLogger("ALL");
+                Select(logForm, 0);
+                Field<ToolStripComboBox>(mainForm, "threadsToolStripComboBox").Text = "7";
+                Field<ToolStripButton>(mainForm, "filterThreadToolStripButton").PerformClick();
+                Assert.Equal(new[] { 1, 2, 3, 4 }, RowNumbers(logForm));
+
+                Field<IList<CheckBox>>(mainForm, "_levelCheckBoxes").Single(x => x.Text == "Error").Checked = true;
+                Assert.Equal(new[] { 3 }, RowNumbers(logForm));
+                Close(mainForm);
+            });
+        }
+
+        [Fact]
+        public void SearchesAndGoesToErrorsTopAndBottom()
+        {
+            Ui.Run(() =>
+            {
+                var mainForm = Start(Ui.WriteLog(Ui.NewFolder(), "log.xml", StandardRows));
+                var logForm = LogOf(mainForm);
+                Select(logForm, 0);
+                var searchBox = Field<ToolStripComboBox>(mainForm, "searchToolStripComboBox");
+                searchBox.Text = "loadstudy";
+                Field<ToolStripButton>(mainForm, "searchToolStripButton").PerformClick();
+                Assert.Equal(7, CurrentRowNumber(logForm));
+                Assert.Equal("loadstudy", searchBox.Items[0]);
+
+                Field<ToolStripButton>(mainForm, "prevExceptionToolStripButton").PerformClick();
+                Assert.Equal(3, CurrentRowNumber(logForm));
+
+                Field<ToolStripButton>(mainForm, "goToBottomToolStripButton").PerformClick();
+                Assert.Equal(8, CurrentRowNumber(logForm));
+                Field<ToolStripButton>(mainForm, "searchUpToolStripButton").PerformClick();
+                Assert.Equal(7, CurrentRowNumber(logForm));
+                Field<ToolStripButton>(mainForm, "goToTopToolStripButton").PerformClick();
+                Assert.Equal(0, CurrentRowNumber(logForm));
+                Field<ToolStripButton>(mainForm, "nextExceptionToolStripButton").PerformClick();
+                Assert.Equal(3, CurrentRowNumber(logForm));
+                Close(mainForm);
+            });
+        }
+
+        [Fact]
+        public void CalculatesCaptureTimesAndMenuRangesThatLeadBackToTheLog()
+        {
+            Ui.Run(() =>
+            {
+                var mainForm = Start(Ui.WriteLog(Ui.NewFolder(), "log.xml", StandardRows));
+                var logForm = LogOf(mainForm);
+                Field<ToolStripButton>(mainForm, "calculateCaptureTimeToolStripButton").PerformClick();
+                Ui.Pump();
+                var acquisitionForm = mainForm.MdiChildren.OfType<AcquisitionCalculatedTimesResultsForm>().Single();
+                var acquisitionRows = Field<ListView>(acquisitionForm, "resultsListView").Items;
+                Assert.Single(acquisitionRows);
+                Assert.StartsWith("Total: 5000, Download: 1000.00, Correction: 1000.00, FinishAcq: 1000.00, 1st Image: 1000.00", acquisitionRows[0].SubItems[3].Text);
+                Assert.True(acquisitionForm.Left >= logForm.Width);
+
+                logForm.Activate();
+                Field<ToolStripMenuItem>(mainForm, "calculateImageLoadTimeToolStripMenuItem").PerformClick();
+                Ui.Pump();
+                var resultsForm = mainForm.MdiChildren.OfType<CalculateTimesResultsForm>().Single(x => !(x is AcquisitionCalculatedTimesResultsForm));
+                var results = Field<ListView>(resultsForm, "resultsListView");
+                Assert.Equal(new[] { "1", "1000.00" }, new[] { results.Items[0].SubItems[0].Text, results.Items[0].SubItems[3].Text });
+
+                results.Items[0].Selected = true;
+                Assert.Equal(7, CurrentRowNumber(logForm));
+                Assert.Equal("0.00", Cells(logForm, "TimeDiff")[7]);
+                Close(mainForm);
+            });
+        }
+
+        [Fact]
+        public void ChecksReusedMemoryForBuffersHandedOutTwice()
+        {
+            Ui.Run(() =>
+            {
+                const string logger = "Meldemex.Core.AppCommon.MemoryHelper";
+                var mainForm = Start(Ui.WriteLog(Ui.NewFolder(), "log.xml",
+                    logger + "|DEBUG|1|Adding to memory pool byte array of size 100, pointer addr: 7f01, info: a",
+                    logger + "|DEBUG|1|Using memory pool for byte array of size: 100, pointer addr: 7f01, info: b",
+                    logger + "|DEBUG|1|Using memory pool for byte array of size: 100, pointer addr: 7f01, info: c",
+                    "Other|DEBUG|1|Using memory pool for byte array of size: 5, pointer addr: 9, info: d"));
+                var result = new ReusableMemoryChecker().CheckMemoryFor(LogOf(mainForm).TheLogEvents);
+                Assert.Equal("Row 2: byte array of size 100, pointer addr: 7f01 was handed out from the memory pool without being in it", result.Trim());
+                Close(mainForm);
+            });
+        }
+
+        [Fact]
+        public void RemembersLinesSavesThemAndLoadsThemWithTheLog()
+        {
+            Ui.Run(() =>
+            {
+                var log = Ui.WriteLog(Ui.NewFolder(), "log.xml", StandardRows);
+                var mainForm = Start(log);
+                var logForm = LogOf(mainForm);
+                Select(logForm, 3, 5);
+                Call(logForm, "AddRememberedLines", logForm.TheLogEvents.Where(x => x.RowNumber == 3 || x.RowNumber == 5));
+                Field<ToolStripMenuItem>(mainForm, "showRememberedLinesToolStripMenuItem").PerformClick();
+                var rememberedLinesForm = mainForm.MdiChildren.OfType<RememberedLinesForm>().Single();
+                logForm.RememberedLines.Add(new RememberedLine(8, "by hand"));
+                var listed = Field<ListView>(rememberedLinesForm, "rememberedLinesListView").Items;
+                Assert.Equal(new[] { "3 Acquisition: FinishAcquisition start", "5 Draw: send acq complete", "8 by hand" },
+                             listed.Cast<ListViewItem>().Select(x => x.SubItems[0].Text + " " + x.SubItems[1].Text));
+
+                Ui.AnswerNextDialog("Save");
+                logForm.SaveRememberedLines();
+                Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(log), "log-comment.xml")));
+                Close(mainForm);
+
+                mainForm = Start(log);
+                rememberedLinesForm = mainForm.MdiChildren.OfType<RememberedLinesForm>().Single();
+                listed = Field<ListView>(rememberedLinesForm, "rememberedLinesListView").Items;
+                Assert.Equal(3, listed.Count);
+                listed[1].Selected = true;
+                Assert.Equal(5, CurrentRowNumber(rememberedLinesForm.LogForm));
+                Close(mainForm);
+            });
+        }
+    }
+}
