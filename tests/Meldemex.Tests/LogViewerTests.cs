@@ -286,5 +286,164 @@ namespace Meldemex.Tests
                 Close(mainForm);
             });
         }
+
+        [Fact]
+        public void SearchesTheFolderAndGoesToTheFileInsideAZip()
+        {
+            Ui.Run(() =>
+            {
+                var folder = Ui.NewFolder();
+                var log = Ui.WriteLog(folder, "a.xml", "One|INFO|1|needle in a", "One|INFO|1|hay");
+                var zipped = Ui.WriteLog(Path.Combine(folder, "zipped"), "c.xml", "Two|INFO|1|hay", "Two|INFO|1|second needle");
+                System.IO.Compression.ZipFile.CreateFromDirectory(Path.GetDirectoryName(zipped), Path.Combine(folder, "b.zip"));
+                var mainForm = Start(log);
+                Field<ToolStripComboBox>(mainForm, "loggerToolStripComboBox").Text = "needle";
+                Field<ToolStripButton>(mainForm, "searchFolderToolStripButton").PerformClick();
+                Ui.Pump();
+                var found = LogOf(mainForm, 1);
+                Assert.Null(found.FileName);
+                Assert.Equal(new[] { log, Path.Combine(folder, "b.zip") + " ->c.xml" }, found.TheLogEvents.Select(x => x.FilePath));
+
+                mainForm.ShowFile(found.TheLogEvents[1].FilePath, found.TheLogEvents[1].RowNumber);
+                Ui.Pump();
+                var opened = LogOf(mainForm, 2);
+                Assert.Equal(new[] { "hay", "second needle" }, opened.TheLogEvents.Select(x => x.Message));
+                Assert.Equal(1, CurrentRowNumber(opened));
+                Close(mainForm);
+            });
+        }
+
+        [Fact]
+        public void CopiesAndExportsTheSelectedRows()
+        {
+            Ui.Run(() =>
+            {
+                var folder = Ui.NewFolder();
+                var mainForm = Start(Ui.WriteLog(folder, "log.xml", StandardRows));
+                var logForm = LogOf(mainForm);
+                Select(logForm, 3, 5);
+                Field<ToolStripButton>(mainForm, "clipboardToolStripButton").PerformClick();
+                var copied = Clipboard.GetText();
+                Assert.Contains("Logger: App.Acquisition", copied);
+                Assert.Contains("Exception: System.Exception: boom", copied);
+                Assert.Contains("Message: send acq complete", copied);
+
+                var exported = Path.Combine(folder, "exported.xml");
+                Ui.AnswerNextDialog("Save", exported);
+                Call(logForm, "ExportSelectedRows");
+                var rows = new Core.Common.Logging.Log4Net.Log4NetFileSerializer().GetLogEventsFromFile(exported);
+                Assert.Equal(new[] { "FinishAcquisition start", "send acq complete" }, rows.Select(x => x.Message));
+                Close(mainForm);
+            });
+        }
+
+        [Fact]
+        public void TogglesToTheLoggedTimeZoneAndToAChosenOne()
+        {
+            Ui.Run(() =>
+            {
+                var tokyo = System.TimeZoneInfo.FindSystemTimeZoneById("Asia/Tokyo");
+                var mainForm = Start(Ui.WriteLog(Ui.NewFolder(), "log.xml", "App|INFO|UI|Current Time Zone: " + tokyo.DisplayName));
+                var logForm = LogOf(mainForm);
+                Assert.Equal("03/01/2024 19:00:00.000", Cells(logForm, "timestamp")[0]);
+                Assert.EndsWith(tokyo.DisplayName, mainForm.Controls.OfType<ToolStrip>().First().Items.Cast<ToolStripItem>().Last().Text);
+
+                Field<ToolStripMenuItem>(mainForm, "toggleTimeZoneToolStripMenuItem").PerformClick();
+                Assert.Equal(new System.DateTime(2024, 3, 1, 10, 0, 0, System.DateTimeKind.Utc).ToLocalTime().ToString(LogForm.DateFormat), Cells(logForm, "timestamp")[0]);
+
+                var kathmandu = System.TimeZoneInfo.FindSystemTimeZoneById("Asia/Kathmandu");
+                Ui.AnswerNextDialog("OK", kathmandu.DisplayName);
+                Field<ToolStripMenuItem>(mainForm, "customTimeZoneToolStripMenuItem").PerformClick();
+                Assert.Equal("03/01/2024 15:45:00.000", Cells(logForm, "timestamp")[0]);
+                Close(mainForm);
+            });
+        }
+
+        [Fact]
+        public void ChangesFontSizeAndSortsByAClickedHeader()
+        {
+            Ui.Run(() =>
+            {
+                var mainForm = Start(Ui.WriteLog(Ui.NewFolder(), "log.xml", StandardRows));
+                var logForm = LogOf(mainForm);
+                Field<ToolStripButton>(mainForm, "fontSizeBiggerToolStripButton").PerformClick();
+                Assert.Equal(18f, Grid(logForm).DefaultCellStyle.Font.Size, 1);
+                Field<ToolStripButton>(mainForm, "fontSizeSmallerToolStripButton").PerformClick();
+                Assert.Equal(12f, Grid(logForm).DefaultCellStyle.Font.Size, 1);
+
+                var messageColumn = Grid(logForm).Columns["messageDataGridViewTextBoxColumn"].Index;
+                void ClickHeader() => Call(logForm, "HandleDataGridView1ColumnHeaderMouseClick", null, new DataGridViewCellMouseEventArgs(messageColumn, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+                ClickHeader();
+                Assert.Equal(StandardRows.Select(x => x.Split('|')[3]).OrderBy(x => x), Cells(logForm, "messageDataGridViewTextBoxColumn"));
+                ClickHeader();
+                Assert.Equal(StandardRows.Select(x => x.Split('|')[3]).OrderByDescending(x => x), Cells(logForm, "messageDataGridViewTextBoxColumn"));
+                Assert.All(Cells(logForm, "loggerDataGridViewTextBoxColumn"), Assert.NotEmpty);
+                Close(mainForm);
+            });
+        }
+
+        [Fact]
+        public void RefreshesDeletesAndRestoresFilesFilterAndSearchListAtTheNextStart()
+        {
+            Ui.Run(() =>
+            {
+                var folder = Ui.NewFolder();
+                var kept = Ui.WriteLog(folder, "kept.xml", StandardRows);
+                var deleted = Ui.WriteLog(folder, "deleted.xml", StandardRows);
+                var mainForm = Start(kept, deleted);
+                Ui.WriteLog(folder, "kept.xml", StandardRows.Concat(new[] { "App|INFO|1|appended" }).ToArray());
+                LogOf(mainForm).Activate();
+                Field<ToolStripButton>(mainForm, "refreshToolStripButton").PerformClick();
+                Assert.Equal(10, RowNumbers(LogOf(mainForm)).Count);
+
+                LogOf(mainForm, 1).Activate();
+                Ui.AnswerNextDialog("Yes");
+                Field<ToolStripButton>(mainForm, "deleteToolStripButton").PerformClick();
+                Ui.Pump();
+                Assert.False(File.Exists(deleted));
+                Assert.Single(mainForm.MdiChildren);
+
+                Field<ToolStripComboBox>(mainForm, "loggerToolStripComboBox").Text = "Viewer";
+                Field<ToolStripComboBox>(mainForm, "searchToolStripComboBox").Items.Insert(0, "my search");
+                Field<ToolStripMenuItem>(mainForm, "exitToolStripMenuItem").PerformClick();
+                mainForm.Dispose();
+
+                mainForm = Start();
+                Assert.Equal(kept, LogOf(mainForm).FileName);
+                Assert.Equal("Viewer", Field<ToolStripComboBox>(mainForm, "loggerToolStripComboBox").Text);
+                Assert.Equal("my search", Field<ToolStripComboBox>(mainForm, "searchToolStripComboBox").Items[0]);
+                Field<ToolStripMenuItem>(mainForm, "resetSearchListToolStripMenuItem").PerformClick();
+                Assert.DoesNotContain("my search", Field<ToolStripComboBox>(mainForm, "searchToolStripComboBox").Items.Cast<string>());
+                Close(mainForm);
+            });
+        }
+
+        [Fact]
+        public void ParsesTheActiveLogBetweenRegularExpressions()
+        {
+            Ui.Run(() =>
+            {
+                var mainForm = Start(Ui.WriteLog(Ui.NewFolder(), "log.xml", StandardRows));
+                Field<ToolStripMenuItem>(mainForm, "openLogFileComparerToolStripMenuItem").PerformClick();
+                var parser = Application.OpenForms.OfType<Core.Utilities.Log4NetFileComparer.LogFileParser.LogFileParserForm>().Single();
+                var parseButton = Field<Button>(parser, "parseButton");
+                parseButton.PerformClick();
+                Assert.StartsWith("Enter a file path", Field<Label>(parser, "messageLabel").Text);
+
+                Field<TextBox>(parser, "startPatternTextBox").Text = "^(Starting|LoadStudy) (correction|Start)";
+                Field<TextBox>(parser, "endPatternTextBox").Text = "^(FinishAcquisition|LoadStudy) (start|End)";
+                parseButton.PerformClick();
+                var ranges = Field<ListView>(parser, "resultsListView").Items.Cast<ListViewItem>();
+                Assert.Equal(new[] { "1000.00", "1000.00" }, ranges.Select(x => x.SubItems[3].Text));
+
+                Field<TextBox>(parser, "filePathTextBox").Text = "missing.xml";
+                parseButton.PerformClick();
+                Assert.StartsWith("Cannot parse the file", Field<Label>(parser, "messageLabel").Text);
+                parser.Close();
+                Assert.False(parser.IsDisposed);
+                Close(mainForm);
+                parser.Dispose();
+            });
+        }
     }
 }
