@@ -118,6 +118,11 @@ namespace Meldemex.Tests
                 Field<ToolStripButton>(mainForm, "openToolStripButton").PerformClick();
                 Ui.Pump();
                 var second = LogOf(mainForm, 1);
+                var dropped = new DataObject(DataFormats.FileDrop, new[] { document, lines + ".txt" });
+                Call(mainForm, "HandleMainFormDragDrop", mainForm, new DragEventArgs(dropped, 0, 0, 0, DragDropEffects.All, DragDropEffects.All));
+                Assert.Equal(document, LogOf(mainForm, 2).FileName);
+                LogOf(mainForm, 2).Close();
+                Ui.Pump();
                 Assert.Equal(Path.Combine(Path.GetFileName(folder), "export.xml") + " (2.0, 2.1)", second.Text);
                 Assert.Equal(new[] { "Export.One", "Export.Two" }, Cells(second, "loggerDataGridViewTextBoxColumn"));
                 Assert.Equal(new[] { "0.00", "2500.00" }, Cells(second, "TimeDiff"));
@@ -214,14 +219,15 @@ namespace Meldemex.Tests
         {
             Ui.Run(() =>
             {
-                var mainForm = Start(Ui.WriteLog(Ui.NewFolder(), "log.xml", StandardRows));
+                var rows = StandardRows.Take(6).Concat(new[] { "Viewer.Draw|INFO|UI|Saving study and showing real image for: 1" }).Concat(StandardRows.Skip(6));
+                var mainForm = Start(Ui.WriteLog(Ui.NewFolder(), "log.xml", rows.ToArray()));
                 var logForm = LogOf(mainForm);
                 Field<ToolStripButton>(mainForm, "calculateCaptureTimeToolStripButton").PerformClick();
                 Ui.Pump();
                 var acquisitionForm = mainForm.MdiChildren.OfType<AcquisitionCalculatedTimesResultsForm>().Single();
                 var acquisitionRows = Field<ListView>(acquisitionForm, "resultsListView").Items;
                 Assert.Single(acquisitionRows);
-                Assert.StartsWith("Total: 5000, Download: 1000.00, Correction: 1000.00, FinishAcq: 1000.00, 1st Image: 1000.00", acquisitionRows[0].SubItems[3].Text);
+                Assert.Equal("Total: 6000, Download: 1000.00, Correction: 1000.00, FinishAcq: 1000.00, 1st Image: 1000.00, 2nd Image: , ShowPreview: , ShowFull: 1000.00", acquisitionRows[0].SubItems[3].Text);
                 Assert.True(acquisitionForm.Left >= logForm.Width);
 
                 logForm.Activate();
@@ -232,8 +238,8 @@ namespace Meldemex.Tests
                 Assert.Equal(new[] { "1", "1000.00" }, new[] { results.Items[0].SubItems[0].Text, results.Items[0].SubItems[3].Text });
 
                 results.Items[0].Selected = true;
-                Assert.Equal(7, CurrentRowNumber(logForm));
-                Assert.Equal("0.00", Cells(logForm, "TimeDiff")[7]);
+                Assert.Equal(8, CurrentRowNumber(logForm));
+                Assert.Equal("0.00", Cells(logForm, "TimeDiff")[8]);
                 Close(mainForm);
             });
         }

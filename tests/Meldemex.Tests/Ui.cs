@@ -28,6 +28,9 @@ namespace Meldemex.Tests
                 }
             }) { IsBackground = true };
             thread.SetApartmentState(ApartmentState.STA);
+
+            // As Program.Main does, so the grid's dates read the same on every machine.
+            thread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
             thread.Start();
         }
 

@@ -20,9 +20,6 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
         public RangeResult Num04Process1stImageRange { get; set; }
         public RangeResult Num05Process2ndImageRange { get; set; }
         public RangeResult Num06ShowPreviewImageRange { get; set; }
-        /// <summary>
-        /// Two full-image properties exist; ToString reports this one, not Num07ShowFullImageRange.
-        /// </summary>
         public RangeResult Num07ShowFullImage { get; set; }
         public RangeResult Num07ShowFullImageRange { get; set; }
 
@@ -38,7 +35,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
                 Num04Process1stImageRange,
                 Num05Process2ndImageRange,
                 Num06ShowPreviewImageRange,
-                Num07ShowFullImage);
+                Num07ShowFullImageRange);
         }
     }
 }
