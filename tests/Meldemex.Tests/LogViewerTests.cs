@@ -266,7 +266,7 @@ namespace Meldemex.Tests
         {
             Ui.Run(() =>
             {
-                var log = Ui.WriteLog(Ui.NewFolder(), "log.xml", StandardRows);
+                var log = Ui.WriteLog(Ui.NewFolder(), "log.xml", StandardRows.Concat(new[] { "Meldemex.Core.UserEntered|INFO|UI|checked by me" }).ToArray());
                 var mainForm = Start(log);
                 var logForm = LogOf(mainForm);
                 Select(logForm, 3, 5);
@@ -289,7 +289,15 @@ namespace Meldemex.Tests
                 Assert.Equal(3, listed.Count);
                 listed[1].Selected = true;
                 Assert.Equal(5, CurrentRowNumber(rememberedLinesForm.LogForm));
+
+                Field<ToolStripMenuItem>(mainForm, "convertUserEnteredToRememberedLinesToolStripMenuItem").PerformClick();
+                Assert.Equal("UserEntered: checked by me", listed[3].SubItems[1].Text);
+                File.Delete(Path.Combine(Path.GetDirectoryName(log), "log-comment.xml"));
+                Ui.AnswerNextDialog("Yes");
+                Ui.AnswerNextDialog("Save");
                 Close(mainForm);
+                var saved = new Core.Common.XmlSerialization.SimpleXmlSerializer<RememberedLine>().DeserializeList(Path.Combine(Path.GetDirectoryName(log), "log-comment.xml"));
+                Assert.Equal(new[] { 3, 5, 8, 9 }, saved.Select(x => x.LineNumber));
             });
         }
 

@@ -11,7 +11,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer.Forms
     /// </summary>
     public class CalculateTimesResultsForm : Form
     {
-        private readonly Label titleLabel = new Label { Dock = DockStyle.Top, Height = 40 };
+        private readonly Label titleLabel = new Label { Dock = DockStyle.Top, Height = 20 };
         private readonly ListView resultsListView = CreateResultsListView();
 
         public CalculateTimesResultsForm()
