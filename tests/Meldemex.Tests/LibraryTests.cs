@@ -79,7 +79,7 @@ namespace Meldemex.Tests
             Assert.Equal("<a x=\"1\"><b /><c /></a>", merged.ToString(SaveOptions.DisableFormatting));
 
             var serializer = new SimpleXmlSerializer<RememberedLine>();
-            var path = Path.Combine(Ui.NewFolder() + ".xml");
+            var path = Ui.NewFolder() + ".xml";
             serializer.SerializeListToFile(new List<RememberedLine> { new RememberedLine(3, "three"), new RememberedLine(5, null) }, path, "Lines");
             Assert.Equal("Lines", XDocument.Load(path).Root.Name.LocalName);
             var readBack = serializer.DeserializeList(path);

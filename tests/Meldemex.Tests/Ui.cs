@@ -20,6 +20,9 @@ namespace Meldemex.Tests
 
         static Ui()
         {
+            // Mono's file dialogs open in the folder they showed last, or on the desktop when that
+            // folder is gone; a fresh machine has no desktop folder.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
             var thread = new Thread(() =>
             {
                 foreach (var action in Work.GetConsumingEnumerable())
@@ -131,7 +134,7 @@ namespace Meldemex.Tests
 
         public static string NewFolder()
         {
-            return Path.Combine(Path.GetTempPath(), "Meldemex.Tests", Guid.NewGuid().ToString("N"));
+            return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "Meldemex.Tests", Guid.NewGuid().ToString("N"))).FullName;
         }
     }
 }
