@@ -28,14 +28,15 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
             var errors = new StringBuilder();
             foreach (var logEvent in logEvents.Where(x => Constants.MemoryHelperLogComments.Contains(x.Logger)))
             {
-                var added = AddingToMemoryPoolRegex.Match(logEvent.Message ?? string.Empty);
+                var message = logEvent.Message ?? string.Empty;
+                var added = AddingToMemoryPoolRegex.Match(message);
                 if (added.Success)
                 {
                     addressesInPool.Add(added.Groups[2].Value);
                     continue;
                 }
 
-                var used = UsingMemoryPoolRegex.Match(logEvent.Message ?? string.Empty);
+                var used = UsingMemoryPoolRegex.Match(message);
                 if (used.Success && !addressesInPool.Remove(used.Groups[2].Value))
                 {
                     errors.AppendLine($"Row {logEvent.RowNumber}: byte array of size {used.Groups[1].Value}, pointer addr: {used.Groups[2].Value} was handed out from the memory pool without being in it");
