@@ -173,14 +173,19 @@ namespace Meldemex.Tests
                 FilterLogger("Viewer,-Draw");
                 Assert.Equal(new[] { 7, 8 }, RowNumbers(logForm));
 
+                // The current row lies past the end of each shorter result, and is kept or the
+                // nearest higher row is chosen.
                 FilterLogger("ALL");
-                Select(logForm, 0);
+                Select(logForm, 4);
                 Field<ToolStripComboBox>(mainForm, "threadsToolStripComboBox").Text = "7";
                 Field<ToolStripButton>(mainForm, "filterThreadToolStripButton").PerformClick();
                 Assert.Equal(new[] { 1, 2, 3, 4 }, RowNumbers(logForm));
+                Assert.Equal(4, CurrentRowNumber(logForm));
 
+                Select(logForm, 1);
                 Field<IList<CheckBox>>(mainForm, "_levelCheckBoxes").Single(x => x.Text == "Error").Checked = true;
                 Assert.Equal(new[] { 3 }, RowNumbers(logForm));
+                Assert.Equal(3, CurrentRowNumber(logForm));
                 Close(mainForm);
             });
         }

@@ -503,7 +503,10 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
         private void BindLogEventRows(IEnumerable<LogEvent> rows)
         {
             // Binds a new copy each time, so filtering and sorting never reorder or shrink
-            // TheLogEvents, and every filter starts again from the full list.
+            // TheLogEvents, and every filter starts again from the full list. Under Mono the grid
+            // throws when its current row lies past the end of a shorter list, so the position is
+            // reset first; callers reselect their row by RowNumber.
+            logEventBindingSource.Position = 0;
             logEventBindingSource.DataSource = new BindingList<LogEvent>(rows.ToList());
             this.dataGridView1.DataSource = this.logEventBindingSource;
         }
@@ -1195,9 +1198,11 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
                 }
 
                 // e.X and e.Y are relative to the clicked cell, so the cell's rectangle offset
-                // converts them to form coordinates.
+                // converts them to form coordinates. The menu is shown once the grid has handled
+                // the click, because Mono's grid reads the clicked cell again after this handler
+                // and a filter chosen in the menu may have removed that row.
                 var rect = dataGridView1.GetCellDisplayRectangle(e.ColumnIndex, e.RowIndex, true);
-                contextMenu.Show(this, new Point(rect.Left + e.X, rect.Top + e.Y));
+                BeginInvoke(new Action(() => contextMenu.Show(this, new Point(rect.Left + e.X, rect.Top + e.Y))));
             }
         }
 
