@@ -297,6 +297,10 @@ namespace Meldemex.Tests
 
                 Field<ToolStripMenuItem>(mainForm, "convertUserEnteredToRememberedLinesToolStripMenuItem").PerformClick();
                 Assert.Equal("UserEntered: checked by me", listed[3].SubItems[1].Text);
+
+                // A re-read of the log keeps the remembered lines, and the unsaved one stays unsaved.
+                Field<ToolStripButton>(mainForm, "refreshToolStripButton").PerformClick();
+                Assert.Equal(new[] { 3, 5, 8, 9 }, rememberedLinesForm.LogForm.RememberedLines.Select(x => x.LineNumber));
                 File.Delete(Path.Combine(Path.GetDirectoryName(log), "log-comment.xml"));
                 Ui.AnswerNextDialog("Yes");
                 Ui.AnswerNextDialog("Save");

@@ -515,7 +515,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
         /// Returns true only when the XML could not be parsed and the file was handed to another
         /// program. A successful load returns false, so the caller goes on to set the title.
         /// </summary>
-        private bool BindDataWithFile(string fileName)
+        private bool BindDataWithFile(string fileName, bool loadCommentFile = true)
         {
             try
             {
@@ -524,7 +524,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
                 FileName = fileName;
                 var optionalAssociatedCommentFile =
                     Path.Combine(Path.GetDirectoryName(fileName), GetDefaultCommentFilePath(fileName));
-                if (File.Exists(optionalAssociatedCommentFile))
+                if (loadCommentFile && File.Exists(optionalAssociatedCommentFile))
                 {
                     LoadRememberedLinesCore(optionalAssociatedCommentFile);
                 }
@@ -763,7 +763,9 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
                 // The reset is needed so that the ToggleTimeZone inside the rebind turns the
                 // file's zone on instead of off. Only the logger filter is reapplied below.
                 this._currentTimeZone = null;
-                BindDataWithFile(this.FileName);
+                // The comment file was read when the log was opened; reading it again would add
+                // its lines twice and mark unsaved remembered lines as saved.
+                BindDataWithFile(this.FileName, false);
                 if (!string.IsNullOrWhiteSpace(this._currentLoggerFilter))
                 {
                     FilterLogger(this._currentLoggerFilter);
