@@ -332,6 +332,14 @@ namespace Meldemex.Tests
                 var opened = LogOf(mainForm, 2);
                 Assert.Equal(new[] { "hay", "second needle" }, opened.TheLogEvents.Select(x => x.Message));
                 Assert.Equal(1, CurrentRowNumber(opened));
+
+                // Go To File on a file that is open brings its window up at the row.
+                Select(opened, 0);
+                LogOf(mainForm).Activate();
+                mainForm.ShowFile(found.TheLogEvents[1].FilePath, found.TheLogEvents[1].RowNumber);
+                Assert.Equal(3, mainForm.MdiChildren.Length);
+                Assert.Same(opened, mainForm.ActiveMdiChild);
+                Assert.Equal(1, CurrentRowNumber(opened));
                 Close(mainForm);
             });
         }

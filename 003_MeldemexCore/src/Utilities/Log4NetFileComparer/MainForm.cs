@@ -996,7 +996,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
                                     : filePath;
           if (logForm.FileName.EqualsIgnoreCaseTrim(filePathToCompare))
           {
-            logForm.Show(this);
+            logForm.Activate();
             logForm.GoToRowIndex(rowNumber);
 
             return;
