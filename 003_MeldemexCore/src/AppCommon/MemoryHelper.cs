@@ -235,7 +235,9 @@ namespace Meldemex.Core.AppCommon
             }
 
             // do not clear here since could cause crash if we extend bytes further in some cases
-            ThreadPool.QueueUserWorkItem(x => ReleaseByteArrayCore(byteArray, info));
+            // The pool lock is held for the whole release, so the duplicate check and the add are
+            // one step and an array released twice is pooled once.
+            ThreadPool.QueueUserWorkItem(x => { lock (MemoryPoolLockObject) ReleaseByteArrayCore(byteArray, info); });
         }
 
         public static void SetDefaultByteArraySize(long size)
