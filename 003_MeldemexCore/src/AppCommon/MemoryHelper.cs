@@ -237,7 +237,13 @@ namespace Meldemex.Core.AppCommon
             // do not clear here since could cause crash if we extend bytes further in some cases
             // The pool lock is held for the whole release, so the duplicate check and the add are
             // one step and an array released twice is pooled once.
-            ThreadPool.QueueUserWorkItem(x => { lock (MemoryPoolLockObject) ReleaseByteArrayCore(byteArray, info); });
+            ThreadPool.QueueUserWorkItem(x =>
+            {
+                lock (MemoryPoolLockObject)
+                {
+                    ReleaseByteArrayCore(byteArray, info);
+                }
+            });
         }
 
         public static void SetDefaultByteArraySize(long size)
