@@ -52,12 +52,13 @@ namespace ElevatedAppStarterX64
             // Check to see if /Arguments is on command line and then separate out the value.
             bool argumentsResult = CommandLineHelper.HasArgumentWithColonAndValue(args, "/Arguments", out string arguments);
 
-            // Enum.Parse throws on an unknown style name, and this call is outside the try in
-            // StartProcess, so a bad value ends the program with an unhandled exception instead of
-            // returning -1.
-            if (CommandLineHelper.HasArgumentWithColonAndValue(args, "/ProcessWindowStyle", out string processWindowStyleString))
+            // An unknown or empty style name is a failed start: it is logged and -1 is returned.
+            if (CommandLineHelper.HasArgumentWithColonAndValue(args, "/ProcessWindowStyle", out string processWindowStyleString) &&
+                !Enum.TryParse(processWindowStyleString, true, out processWindowStyle))
             {
-                processWindowStyle = (ProcessWindowStyle)Enum.Parse(typeof(ProcessWindowStyle), processWindowStyleString, ignoreCase: true);
+                Logger.LogMessage("Unknown ProcessWindowStyle: {0}", processWindowStyleString);
+                Console.WriteLine("Result: -1");
+                return -1;
             }
 
             // When /Arguments is absent the out value is passed through unchanged to StartProcess,
@@ -122,7 +123,7 @@ namespace ElevatedAppStarterX64
                     processStartInfo.Arguments = commandLineArguments;
                 }
 
-                Process process = new Process { StartInfo = processStartInfo };
+                using Process process = new Process { StartInfo = processStartInfo };
 
                 // With shell execute, Start can reuse an existing process and return false,
                 // leaving nothing to wait on; reading ExitCode then throws and the catch returns

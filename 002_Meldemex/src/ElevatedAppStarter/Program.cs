@@ -34,11 +34,13 @@ namespace ElevatedAppStarter
             // The arguments value stays null when the switch is absent; it is passed on as is and
             // skipped later by the empty check.
             bool foundCommandLineArguments = CommandLineHelper.HasArgumentWithColonAndValue(args, "/Arguments", out string commandLineArguments);
-            if (CommandLineHelper.HasArgumentWithColonAndValue(args, "/ProcessWindowStyle", out string processWindowStyleString))
+            // Parsing ignores case; an unknown or empty name is a failed start, logged and -1.
+            if (CommandLineHelper.HasArgumentWithColonAndValue(args, "/ProcessWindowStyle", out string processWindowStyleString) &&
+                !Enum.TryParse(processWindowStyleString, true, out processWindowStyle))
             {
-                // Parsing ignores case, and an unknown name throws here, outside StartProcess's
-                // try, so Main ends with an exception.
-                processWindowStyle = (ProcessWindowStyle)Enum.Parse(typeof(ProcessWindowStyle), processWindowStyleString, true);
+                Logger.LogMessage(@"Unknown ProcessWindowStyle: {0}", processWindowStyleString);
+                Console.WriteLine("Result: -1");
+                return -1;
             }
 
             Logger.LogMessage(@"arguments: {0}, result: {1}", commandLineArguments, foundCommandLineArguments);
@@ -84,7 +86,7 @@ namespace ElevatedAppStarter
                     startInfo.Arguments = commandLineArguments;
                 }
 
-                Process p = new Process
+                using Process p = new Process
                 {
                     StartInfo = startInfo
                 };
@@ -118,7 +120,16 @@ namespace ElevatedAppStarter
             if (!isAdmin)
             {
                 Logger.LogMessage($"Check again using IsAdministratorNoCache");
-                isAdmin = IsAdministratorNoCache(WindowsIdentity.GetCurrent().Name);
+                try
+                {
+                    isAdmin = IsAdministratorNoCache(WindowsIdentity.GetCurrent().Name);
+                }
+                catch (Exception ex)
+                {
+                    // The check is only logged, so a failed directory lookup must not stop the
+                    // launch.
+                    Logger.LogError(ex, @"Exception in IsAdministratorNoCache");
+                }
                 Logger.LogMessage($"Is current user admin: {isAdmin}");
             }
 
@@ -148,14 +159,17 @@ namespace ElevatedAppStarter
                 principalContext = new PrincipalContext(ContextType.Machine);
             }
             // A user not found in the chosen store counts as not an administrator.
-            UserPrincipal userPrincipal = UserPrincipal.FindByIdentity(principalContext, username);
-            if (userPrincipal != null)
-                return userPrincipal.GetAuthorizationGroups()
-                    .Any(principal =>
-                        principal.Sid.IsWellKnown(WellKnownSidType.BuiltinAdministratorsSid)
-                        || principal.Sid.IsWellKnown(WellKnownSidType.AccountDomainAdminsSid)
-                        || principal.Sid.IsWellKnown(WellKnownSidType.AccountAdministratorSid)
-                        || principal.Sid.IsWellKnown(WellKnownSidType.AccountEnterpriseAdminsSid));
+            using (principalContext)
+            using (UserPrincipal userPrincipal = UserPrincipal.FindByIdentity(principalContext, username))
+            {
+                if (userPrincipal != null)
+                    return userPrincipal.GetAuthorizationGroups()
+                        .Any(principal =>
+                            principal.Sid.IsWellKnown(WellKnownSidType.BuiltinAdministratorsSid)
+                            || principal.Sid.IsWellKnown(WellKnownSidType.AccountDomainAdminsSid)
+                            || principal.Sid.IsWellKnown(WellKnownSidType.AccountAdministratorSid)
+                            || principal.Sid.IsWellKnown(WellKnownSidType.AccountEnterpriseAdminsSid));
+            }
             return false;
         }
     }
