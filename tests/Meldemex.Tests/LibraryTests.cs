@@ -36,14 +36,15 @@ namespace Meldemex.Tests
         [Fact]
         public void CommandLineHelperParsesNamesValuesQuotesAndFlags()
         {
-            var parameters = CommandLineHelper.ParseArguments(new[] { "-name=value", "/path:C:\\x", "--flag", "/quoted:\"a b\"", "bare", "-v", "1.2", "/name:second", "/last" });
+            var parameters = CommandLineHelper.ParseArguments(new[] { "-name=value", "/path:C:\\x", "--flag", "/quoted:\"a b\"", "bare", "-v", "1.2", "/name:second", "/drive", "D:\\logs", "/last" });
             Assert.Equal("value", parameters["name"]);
             Assert.Equal("C:\\x", parameters["path"]);
             Assert.Equal("true", parameters["flag"]);
             Assert.Equal("a b", parameters["quoted"]);
             Assert.Equal("1.2", parameters["v"]);
+            Assert.Equal("D:\\logs", parameters["drive"]);
             Assert.Equal("true", parameters["last"]);
-            Assert.Equal(6, parameters.Count);
+            Assert.Equal(7, parameters.Count);
         }
 
         [Fact]
@@ -65,6 +66,12 @@ namespace Meldemex.Tests
             Assert.True("%o%".SqlLike("john"));
             Assert.True("j_hn".SqlLike("JOHN"));
             Assert.False("[a-c]%".SqlLike("dog"));
+            Assert.True("[dfg]og".SqlLike("dog"));
+            Assert.False(new[] { 1, 2 }.Contains(x => x > 5));
+            Assert.True(5.NotIn(new List<int>()));
+            var letters = new List<string> { "a", "b", "c" };
+            Assert.Equal(new[] { "a", "c" }, new[] { letters.Prev(new string('b', 1)), letters.AsEnumerable().Next(new string('b', 1)) });
+            Assert.Equal("none", ((System.Management.PropertyDataCollection)null).GetValueOrDefault("Name", "none"));
             Assert.True("Some Text".ContainsIgnoreCase(new[] { "x", "TEXT" }));
             Assert.True(new[] { "Setting " }.StartsWithIgnoreCaseTrim(" setting receptor"));
             var firstPerKey = new[] { "apple", "avocado", "banana" }.Distinct(x => x[0]).ToList();
@@ -86,8 +93,10 @@ namespace Meldemex.Tests
             Assert.Equal(new[] { "3 three", "5 " }, readBack.Select(x => x.LineNumber + " " + x.Comment));
 
             var text = serializer.SerializeToString(new RememberedLine(7, "seven"), Encoding.UTF8);
+            Assert.Equal('<', text[0]);
             Assert.DoesNotContain("xmlns:xsi", text);
             Assert.Equal("seven", serializer.DeserializeFromString(text).Comment);
+            Assert.Equal(DayOfWeek.Friday, XmlHelper.ParseFor<DayOfWeek?>(XElement.Parse("<day>Friday</day>")));
         }
 
         [Fact]

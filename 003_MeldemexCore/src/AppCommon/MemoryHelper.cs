@@ -210,7 +210,7 @@ namespace Meldemex.Core.AppCommon
                 throw new FileNotFoundException(fileName);
             }
 
-            var inStream = File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            using var inStream = File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 
             // The buffer is sized to the whole file, so a pooled buffer is reused only when a
             // previous array had exactly this file length.

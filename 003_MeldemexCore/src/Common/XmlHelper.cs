@@ -167,7 +167,8 @@ namespace Meldemex.Core.Common
                 throw new ArgumentNullException("parentElement");
             }
             // Linq.ToList is necessary else it gets disposed
-            var serializer = XmlSerializer.FromTypes(new Type[] { typeof(TConcrete) })[0];
+            // The XmlSerializer(Type) constructor reuses the assembly generated for the type.
+            var serializer = new XmlSerializer(typeof(TConcrete));
             // Every direct child is deserialized as TConcrete whatever its element name. Each one
             // must be a root the serializer accepts, or Deserialize throws.
             return parentElement.Elements().Select(element => serializer.Deserialize(element.CreateReader()) as TConcrete).Cast<TInterface>().ToList();
@@ -566,11 +567,12 @@ namespace Meldemex.Core.Common
 
             Type underlyingType = Nullable.GetUnderlyingType(typeof(TType));
 
-            // Enum.Parse is case-sensitive here and accepts names or numeric text.
-            if (typeof(TType).IsEnum)
+            // Enum.Parse is case-sensitive here and accepts names or numeric text. A nullable enum
+            // is parsed as its underlying enum.
+            if ((underlyingType ?? typeof(TType)).IsEnum)
             {
                 // in this case element is enum type
-                return (TType)Enum.Parse(typeof(TType), element.Value);
+                return (TType)Enum.Parse(underlyingType ?? typeof(TType), element.Value);
             }
             else if (underlyingType == null)
             {

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.DirectoryServices.AccountManagement;
 using System.Globalization;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -113,10 +114,16 @@ namespace Meldemex.Core.Common.Windows
             proc.StartInfo.Arguments = args;
 
             proc.Start();
-            // Blocks until net.exe exits. Its exit code and output are redirected but never read,
-            // so a failed command raises nothing here.
+            // Blocks until net.exe exits. A failed command, such as an existing user or a password
+            // against policy, ends with a non-zero exit code and its reason on standard error.
             proc.WaitForExit();
+            var exitCode = proc.ExitCode;
+            var error = proc.StandardError.ReadToEnd();
             proc.Close();
+            if (exitCode != 0)
+            {
+                throw new ImpersonationException(string.Format(CultureInfo.InvariantCulture, "net.exe user /ADD failed with exit code {0}: {1}", exitCode, error));
+            }
         }
 
         /// <summary>
@@ -130,7 +137,16 @@ namespace Meldemex.Core.Common.Windows
                 throw new ArgumentNullException("username");
             }
 
-            // Same net.exe setup as CreateLocalUser, so failures are equally silent.
+            // The home directory that CreateLocalUser gave the account is read before the account
+            // is gone.
+            string homeDirectory;
+            using (var context = new PrincipalContext(ContextType.Machine))
+            using (var user = UserPrincipal.FindByIdentity(context, username))
+            {
+                homeDirectory = user?.HomeDirectory;
+            }
+
+            // Same net.exe setup as CreateLocalUser, but the exit code is not checked here.
             var proc = new Process
             {
                 StartInfo =
@@ -153,6 +169,10 @@ namespace Meldemex.Core.Common.Windows
             // clean up the user's directory
 // ReSharper disable once StringLiteralTypo
             IOHelper.DeleteDirectoryWithNoExceptionsThrown(@"C:\DOCUMENTS AND SETTINGS\" + username, true);
+            if (!string.IsNullOrEmpty(homeDirectory))
+            {
+                IOHelper.DeleteDirectoryWithNoExceptionsThrown(homeDirectory, true);
+            }
         }
 
         /// <summary>
@@ -176,24 +196,24 @@ namespace Meldemex.Core.Common.Windows
                 }
             }
 
-            if (tokenDuplicate != IntPtr.Zero)
+            if (profileInfo.hProfile != IntPtr.Zero)
             {
                 try
                 {
-                    CloseHandle(tokenDuplicate);
+                    // The profile is unloaded with the duplicate token, so that token is closed
+                    // only below.
+                    UnloadUserProfile(tokenDuplicate, profileInfo.hProfile);
                 }
                 catch
                 {
                 }
             }
 
-            if (profileInfo.hProfile != IntPtr.Zero)
+            if (tokenDuplicate != IntPtr.Zero)
             {
                 try
                 {
-                    // The profile is unloaded with the duplicate token, which has already been
-                    // closed above.
-                    UnloadUserProfile(tokenDuplicate, profileInfo.hProfile);
+                    CloseHandle(tokenDuplicate);
                 }
                 catch
                 {
@@ -254,8 +274,9 @@ namespace Meldemex.Core.Common.Windows
                 if (!NativeMethods.DuplicateToken(tokenHandle, SecurityImpersonation, ref dupeTokenHandle))
                 {
                     int error = Marshal.GetLastWin32Error();
-                    // This handle is closed here and closed again in the finally block below.
+                    // Zeroed once closed, so the finally block below does not close it again.
                     NativeMethods.CloseHandle(tokenHandle);
+                    tokenHandle = IntPtr.Zero;
                     throw new ImpersonationException("DuplicateToken() failed with error code: " + error);
                 }
 
@@ -380,7 +401,7 @@ namespace Meldemex.Core.Common.Windows
             try
             {
                 // Sign a user on using the provided username, domain, and password
-                if (!RevertToSelf() || !LogonUser(userName, string.Empty, password, LOGON32_LOGON_INTERACTIVE, LOGON32_PROVIDER_DEFAULT, ref token))
+                if (!RevertToSelf() || !LogonUser(userName, domain ?? string.Empty, password, LOGON32_LOGON_INTERACTIVE, LOGON32_PROVIDER_DEFAULT, ref token))
                 {
                     return null;
                 }

@@ -10,7 +10,7 @@ namespace Meldemex.Core.Common.XmlSerialization
 {
     /// <summary>
     /// Generic XML (de)serializer for T and List&lt;T&gt;. A serializer is built on every call, so
-    /// instances hold no state.
+    /// instances hold no state; the framework caches the code it generates for each type.
     /// </summary>
     public class SimpleXmlSerializer<T> where T : class
     {
@@ -170,9 +170,9 @@ namespace Meldemex.Core.Common.XmlSerialization
                     }
                 }
 
-                // Decoded with the same encoding the writer used; any preamble bytes written by
-                // the encoding stay in the result.
-                return encoding.GetString(memoryStream.ToArray());
+                // Decoded with the same encoding the writer used; the byte order mark that the
+                // writer puts first for UTF-8 or UTF-16 is dropped, so the text starts with "<?xml".
+                return encoding.GetString(memoryStream.ToArray()).TrimStart('\uFEFF');
             }
         }
 
@@ -180,14 +180,14 @@ namespace Meldemex.Core.Common.XmlSerialization
 
         private XmlSerializer GetListXmlSerializer()
         {
-            // FromTypes is called on every use; XmlSerializer does not cache serializers made this
-            // way.
-            return XmlSerializer.FromTypes(new[] { typeof(List<T>) })[0];
+            // The XmlSerializer(Type) constructor reuses the assembly generated for the type, where
+            // FromTypes would generate and load a new one on every call.
+            return new XmlSerializer(typeof(List<T>));
         }
 
         private XmlSerializer GetXmlSerializer()
         {
-            return XmlSerializer.FromTypes(new[] { typeof(T) })[0];
+            return new XmlSerializer(typeof(T));
         }
 
         #endregion

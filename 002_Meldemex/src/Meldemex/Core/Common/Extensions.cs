@@ -161,7 +161,8 @@ namespace Meldemex.Core.Common
             // Not the same number of elements.
             if (source.Count != compareTo.Count) return false;
 
-            return source.All(compareTo.Contains);
+            // Each element must occur as often in both lists, so [1, 1, 2] differs from [1, 2, 2].
+            return source.All(item => source.Count(x => Equals(x, item)) == compareTo.Count(x => Equals(x, item)));
         }
 
         /// <summary>
@@ -213,7 +214,7 @@ namespace Meldemex.Core.Common
         /// </summary>
         public static bool Contains<T>(this IEnumerable<T> list, Func<T, bool> predicate)
         {
-            return list != null && (list.FirstOrDefault(predicate) != null);
+            return list != null && list.Any(predicate);
         }
 
         /// <summary>
@@ -396,7 +397,7 @@ namespace Meldemex.Core.Common
 
         public static object GetValueOrDefault(this PropertyDataCollection collection, string value, object defaultValue = null)
         {
-            if (collection == null) return false;
+            if (collection == null) return defaultValue;
             foreach (PropertyData property in collection)
             {
                 if (property.Name.EqualsIgnoreCaseTrim(value)) return property.Value;
@@ -598,7 +599,7 @@ namespace Meldemex.Core.Common
         public static T Next<T>(this IEnumerable<T> source, T value)
             where T : class
         {
-            return source.SkipWhile(x => x != value).Skip(1).FirstOrDefault();
+            return source.SkipWhile(x => !Equals(x, value)).Skip(1).FirstOrDefault();
         }
 
         public static bool None<TSource>(this IEnumerable<TSource> source)
@@ -615,7 +616,9 @@ namespace Meldemex.Core.Common
         /// <returns></returns>
         public static bool NotIn<T>(this T value, IEnumerable<T> theList)
         {
-            if ((value == null) || (theList == null) || (theList.Any() == false)) return false;
+            // An empty or null list contains nothing, so every value is not in it.
+            if ((theList == null) || (theList.Any() == false)) return true;
+            if (value == null) return false;
             return !theList.Contains(value);
         }
 
@@ -652,7 +655,7 @@ namespace Meldemex.Core.Common
         {
             var list = source.ToList();
             list.Reverse();
-            return list.SkipWhile(x => x != value).Skip(1).FirstOrDefault();
+            return list.SkipWhile(x => !Equals(x, value)).Skip(1).FirstOrDefault();
         }
 
         /// <summary>
@@ -911,7 +914,7 @@ namespace Meldemex.Core.Common
                         }
                         else while (pattern[inPattern] != ']')
                             {
-                                charlist.Add(pattern[inPattern]);
+                                charlist.Add(Char.ToUpper(pattern[inPattern]));
                                 inPattern++;
                                 if (inPattern >= pattern.Length) break;
                             }

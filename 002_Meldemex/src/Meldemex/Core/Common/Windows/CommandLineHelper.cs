@@ -65,6 +65,12 @@ namespace Meldemex.Core.Common.Windows
                 // One part is a bare value, two a name without a value, three a name and value;
                 // the leading part from the prefix is empty.
                 string[] parts = splitterRegex.Split(arg, 3);
+                // Without a leading "-", "--" or "/" the argument is a bare value, even when it
+                // holds a colon, as a drive-letter path such as "C:\x" does.
+                if (parts[0].Length > 0)
+                {
+                    parts = new[] { arg };
+                }
 
                 switch (parts.Length)
                 {
