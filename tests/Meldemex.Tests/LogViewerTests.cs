@@ -169,6 +169,8 @@ namespace Meldemex.Tests
 
                 FilterLogger("+Viewer,Study");
                 Assert.Equal(new[] { 6, 7, 8 }, RowNumbers(logForm));
+                FilterLogger("+Viewer,-Draw,Study");
+                Assert.Equal(new[] { 7, 8 }, RowNumbers(logForm));
 
                 FilterLogger("Viewer,-Draw");
                 Assert.Equal(new[] { 7, 8 }, RowNumbers(logForm));
@@ -186,6 +188,15 @@ namespace Meldemex.Tests
                 Field<IList<CheckBox>>(mainForm, "_levelCheckBoxes").Single(x => x.Text == "Error").Checked = true;
                 Assert.Equal(new[] { 3 }, RowNumbers(logForm));
                 Assert.Equal(3, CurrentRowNumber(logForm));
+                Close(mainForm);
+
+                // Before any log has filled the logger list, typed text still goes into it.
+                Core.Utilities.Log4NetFileComparer.Properties.Settings.Default.LastOpenFiles = string.Empty;
+                mainForm = Start();
+                loggerBox = Field<ToolStripComboBox>(mainForm, "loggerToolStripComboBox");
+                filterButton = Field<ToolStripButton>(mainForm, "filterToolStripButton");
+                FilterLogger("Loader");
+                Assert.Equal(new[] { "Loader" }, loggerBox.Items.Cast<string>());
                 Close(mainForm);
             });
         }
@@ -215,6 +226,18 @@ namespace Meldemex.Tests
                 Assert.Equal(0, CurrentRowNumber(logForm));
                 Field<ToolStripButton>(mainForm, "nextExceptionToolStripButton").PerformClick();
                 Assert.Equal(3, CurrentRowNumber(logForm));
+
+                // Only F searches, Shift+F downwards; Shift+V, which holds F's key bits, does not.
+                logForm.HandleKeyUp(logForm, new KeyEventArgs(Keys.Shift | Keys.V));
+                Assert.Equal(3, CurrentRowNumber(logForm));
+                logForm.HandleKeyUp(logForm, new KeyEventArgs(Keys.Shift | Keys.F));
+                Assert.Equal(7, CurrentRowNumber(logForm));
+
+                // Bottom is the last row shown while a filter is on.
+                Field<ToolStripComboBox>(mainForm, "loggerToolStripComboBox").Text = "Viewer";
+                Field<ToolStripButton>(mainForm, "filterToolStripButton").PerformClick();
+                Field<ToolStripButton>(mainForm, "goToBottomToolStripButton").PerformClick();
+                Assert.Equal(8, CurrentRowNumber(logForm));
                 Close(mainForm);
             });
         }

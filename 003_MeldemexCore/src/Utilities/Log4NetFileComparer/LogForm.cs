@@ -387,8 +387,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
         }
 
         /// <summary>
-        /// First selects the event at grid index row. Then it treats the same number as a RowNumber
-        /// and selects the first bound event whose RowNumber is at least that value.
+        /// Selects the event at grid index row, whatever filter or sort order is active.
         /// </summary>
         public void GoToRowIndex(int row)
         {
@@ -419,7 +418,8 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
                     int index = 0;
                     foreach (var crumbRow in asList)
                     {
-                        if (crumbRow.RowNumber >= row)
+                        // The bound list is in grid order, so its index is the grid index.
+                        if (index >= row)
                         {
                             rowIndex = index;
                             break;
@@ -540,6 +540,12 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
                 if (openInTextEditor == true)
                 {
                     return true;
+                }
+
+                // With neither program installed nothing has shown the parse error yet.
+                if (!openInTextEditor.HasValue)
+                {
+                    MessageBox.Show("XmlException: " + xmlException.Message, "Cannot Open XML File");
                 }
             }
             catch (Exception ex)
@@ -954,14 +960,14 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
                 {
                     if (logger.StartsWith("+"))
                     {
-                        for (int i = 0; i < loggers.Count; i++)
+                        for (int i = 0; i < normalLoggers.Count; i++)
                         {
                             // The entry is copied into a local because Where runs lazily. A lambda
                             // that read loggers[i] would run after the loop has finished, when i
                             // equals loggers.Count. With the local, each Where keeps its own
                             // entry, and because the filters are chained, every "+" entry must
-                            // match.
-                            string tempLogger = i == 0 ? loggers[0].Substring(1) : loggers[i];
+                            // match. The "-" entries are left to the exclusion above.
+                            string tempLogger = i == 0 ? normalLoggers[0].Substring(1) : normalLoggers[i];
                             rows = rows.Where(x => x.Logger.ContainsIgnoreCase(tempLogger) || x.Message.ContainsIgnoreCase(tempLogger) || tempRememberedLines.Contains(x.RowNumber));
                         }
                     }
@@ -1433,18 +1439,16 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
         }
 
         /// <summary>
-        /// Key codes are tested as bit masks, and the letter codes share bits: Keys.O (0x4F)
-        /// contains every bit of Keys.G (0x47) and Keys.F (0x46), and Keys.G contains those of
-        /// Keys.F. Ctrl+O therefore also passes the G and F tests, and Ctrl+G passes the F test, so
-        /// the more specific checks must stay ahead of the ones below them.
+        /// Key codes are compared whole: letter codes share bits, so a bit mask test such as
+        /// Keys.F would also match G, N, O, V, W and some function keys.
         /// </summary>
         public void HandleKeyUp(object sender, KeyEventArgs e)
         {
-            if (e.Control && (e.KeyData & Keys.O) == Keys.O)
+            if (e.Control && e.KeyCode == Keys.O)
             {
                 TheMainForm.ShowOpenFileDialog();
             }
-            else if (e.Control && e.KeyData.HasFlag(Keys.G))
+            else if (e.Control && e.KeyCode == Keys.G)
             {
                 var lineNumberText = Microsoft.VisualBasic.Interaction.InputBox("Please enter a line number to go:", "Go To Line Number");
                 int lineNumber;
@@ -1453,11 +1457,11 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
                     GoToRowNumber(lineNumber, true);
                 }
             }
-            else if (e.Control && (e.KeyData & Keys.F) == Keys.F)
+            else if (e.Control && e.KeyCode == Keys.F)
             {
                 TheMainForm.SetSearchToolStripComboBoxFocused();
             }
-            else if ((e.KeyData & Keys.F) == Keys.F)
+            else if (e.KeyCode == Keys.F)
             {
                 TheMainForm.Search(!e.Shift);
             }
@@ -1491,6 +1495,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
                 }));
                 var rect = dataGridView1.GetCellDisplayRectangle(e.ColumnIndex, e.RowIndex, true);
                 contextMenu.Show(this, new Point(rect.Left + e.X, rect.Top + e.Y));
+                return;
             }
 
             var column = this.dataGridView1.Columns[e.ColumnIndex];

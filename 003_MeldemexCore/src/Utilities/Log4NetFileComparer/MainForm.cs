@@ -649,13 +649,14 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
     }
 
     /// <summary>
-    /// Typed logger text that is not in the list goes in at index 1, keeping "ALL" first.
+    /// Typed logger text that is not in the list goes in at index 1, keeping "ALL" first; before
+    /// any log has filled the list it goes in first.
     /// </summary>
     private void HandleFilterLoggerToolStripButtonClick(object? sender, EventArgs e)
     {
       if (!this.loggerToolStripComboBox.Items.Contains(this.loggerToolStripComboBox.Text))
       {
-        this.loggerToolStripComboBox.Items.Insert(1, this.loggerToolStripComboBox.Text);
+        this.loggerToolStripComboBox.Items.Insert(Math.Min(1, this.loggerToolStripComboBox.Items.Count), this.loggerToolStripComboBox.Text);
       }
 
       this.ActiveLogForm?.FilterLogger(this.loggerToolStripComboBox.Text);
@@ -846,7 +847,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
     private void HandleKeyUp(object? sender, KeyEventArgs e)
     {
       // Ctrl+O opens files. Any other Ctrl key combination is forwarded to the active log form.
-      if (e.Control && ((e.KeyData & Keys.O) == Keys.O))
+      if (e.Control && e.KeyCode == Keys.O)
       {
         this.ShowOpenFileDialog();
       }
@@ -997,7 +998,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
           if (logForm.FileName.EqualsIgnoreCaseTrim(filePathToCompare))
           {
             logForm.Activate();
-            logForm.GoToRowIndex(rowNumber);
+            logForm.GoToRowNumber(rowNumber, false);
 
             return;
           }
@@ -1025,12 +1026,13 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
         }
         else
         {
+          IOHelper.DeleteDirectoryWithNoExceptionsThrown(tempFolder);
           MessageBox.Show(@"Can't find file in zip file: " + filePath);
           return;
         }
       }
 
-      this.OpenLogForm(tempFilePathForAFile).GoToRowIndex(rowNumber);
+      this.OpenLogForm(tempFilePathForAFile).GoToRowNumber(rowNumber, false);
     }
 
     private void HandleLoggerToolStripComboBoxClick(object? sender, EventArgs e)
@@ -1313,7 +1315,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
 
       // searchToolStripComboBox
       this.searchToolStripComboBox.AutoCompleteMode = AutoCompleteMode.SuggestAppend;
-      this.searchToolStripComboBox.AutoCompleteSource = AutoCompleteSource.CustomSource;
+      this.searchToolStripComboBox.AutoCompleteSource = AutoCompleteSource.ListItems;
       this.searchToolStripComboBox.Name = "searchToolStripComboBox";
       this.searchToolStripComboBox.Size = new Size(150, 23);
       this.searchToolStripComboBox.KeyUp += this.HandleSearchToolStripComboBoxKeyUp;

@@ -162,9 +162,8 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
                         acqRange.Num04Process1stImageRange = new RangeResult(0, acquisitionRows[finishAcqEnd],
                                                                              acquisitionRows[proc1Start]);
 
-                        // This search begins at downloadStart, not at proc1Start. When the
-                        // non-preview entry comes before proc1Start, the difference is negative.
-                        var proc2Start = FindMessage(acquisitionRows, downloadStart + 1, "send acq complete - nonpreview");
+                        // This search begins after proc1Start, so the two never hit the same row.
+                        var proc2Start = FindMessage(acquisitionRows, proc1Start + 1, "send acq complete - nonpreview");
                         if (proc2Start > 0)
                         {
                            acqRange.Num05Process2ndImageRange = new RangeResult(0, acquisitionRows[proc1Start],
@@ -176,7 +175,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
                         var showPreviewStart = FindMessage(acquisitionRows, 0, "Showing preview image for:");
                         if (showPreviewStart >= 0)
                         {
-                           var showPreviewEnd = FindMessage(acquisitionRows, 0, "Time to show preview image:");
+                           var showPreviewEnd = FindMessage(acquisitionRows, showPreviewStart + 1, "Time to show preview image:");
                            if (showPreviewEnd >= 0)
                            {
                               acqRange.Num06ShowPreviewImageRange = new RangeResult(0, acquisitionRows[showPreviewStart],
@@ -187,7 +186,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
                         var showFullImageStart = FindMessage(acquisitionRows, 0, "Saving study and showing real image for:");
                         if (showFullImageStart >= 0)
                         {
-                           var showFullImageEnd = FindMessage(acquisitionRows, 0, "Time to SaveStudy:");
+                           var showFullImageEnd = FindMessage(acquisitionRows, showFullImageStart + 1, "Time to SaveStudy:");
                            if (showFullImageEnd >= 0)
                            {
                               acqRange.Num07ShowFullImageRange = new RangeResult(0, acquisitionRows[showFullImageStart],
