@@ -28,8 +28,6 @@ namespace ElevatedAppStarterX64
         /// </summary>
         static Logger()
         {
-            string logFilePath;
-
             // Create log folder.
             string commonApplicationDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
             InternalLogFileFolder = Path.Combine(commonApplicationDataFolder, RelativeRootApplicationFolderPath);
@@ -45,25 +43,14 @@ namespace ElevatedAppStarterX64
             // Each file name takes its own DateTime.Now, so if the clock crosses a second between
             // these lines the names can differ in their timestamp part, e.g. 20240101_120000
             // versus 20240101_120001.
-            logFilePath = Path.Combine(InternalLogFileFolder, "ElevatedAppStarterX64_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".txt");
-            LogFilePath = logFilePath;
+            LogFilePath = Path.Combine(InternalLogFileFolder, "ElevatedAppStarterX64_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".txt");
 
             // Only LogFilePath is written by this class; the other paths are just computed here,
             // and no file is created for them.
-            logFilePath = Path.Combine(InternalLogFileFolder, "ElevatedAppStarterX64_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + "_MsiInstall.txt");
-
-            InstallLogFilePath = logFilePath;
-            logFilePath = Path.Combine(InternalLogFileFolder, "ElevatedAppStarterX64_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + "_TechSupportInstall.txt");
-
-            TechSupportApiLogFilePath = logFilePath;
-
-            logFilePath = Path.Combine(InternalLogFileFolder, "ElevatedAppStarterX64_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + "_MsiUninstall.txt");
-
-            UninstallLogFilePath = logFilePath;
-
-            logFilePath = Path.Combine(InternalLogFileFolder, "ElevatedAppStarterX64_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + "_DotNetInstall.txt");
-
-            DotNetInstallLogFilePath = logFilePath;
+            InstallLogFilePath = Path.Combine(InternalLogFileFolder, "ElevatedAppStarterX64_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + "_MsiInstall.txt");
+            TechSupportApiLogFilePath = Path.Combine(InternalLogFileFolder, "ElevatedAppStarterX64_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + "_TechSupportInstall.txt");
+            UninstallLogFilePath = Path.Combine(InternalLogFileFolder, "ElevatedAppStarterX64_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + "_MsiUninstall.txt");
+            DotNetInstallLogFilePath = Path.Combine(InternalLogFileFolder, "ElevatedAppStarterX64_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + "_DotNetInstall.txt");
         }
         #endregion Constructors
 
@@ -140,11 +127,9 @@ namespace ElevatedAppStarterX64
             Trace.WriteLine(statusString);
 
             // Append to log file.
-            var logFilePath = LogFilePath;
-
             // Every call opens, appends and closes the file, and nothing catches IO errors, so a
             // locked or unwritable log file throws to the caller.
-            File.AppendAllText(logFilePath, statusString);
+            File.AppendAllText(LogFilePath, statusString);
         }
 
         /// <summary>

@@ -157,7 +157,7 @@ namespace ElevatedAppStarterX64
         public static bool IsCurrentUserAdmin()
         {
             WindowsIdentity identity = WindowsIdentity.GetCurrent();
-            WindowsPrincipal principal = new System.Security.Principal.WindowsPrincipal(identity);
+            WindowsPrincipal principal = new WindowsPrincipal(identity);
             bool isCurrentUserAdmin = principal.IsInRole(WindowsBuiltInRole.Administrator);
 
             Logger.LogMessage("Is current user admin: {0}", isCurrentUserAdmin);
