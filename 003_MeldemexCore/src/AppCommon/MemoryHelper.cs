@@ -66,15 +66,15 @@ namespace Meldemex.Core.AppCommon
                 return new byte[size];
             }
 
-            var bitmapBuffer = (byte[])null;
+            byte[] bitmapBuffer = null;
 
-            var maxCount = 0;
+            var attemptCount = 0;
             // Up to 50 attempts are made; each out-of-memory failure queues a background
             // collection and waits 5 ms before retrying, so the loop can spend roughly a quarter
             // of a second before giving up.
             for (var i = 0; i < 50; i++)
             {
-                maxCount++;
+                attemptCount++;
                 try
                 {
                     lock (MemoryPoolLockObject)
@@ -98,10 +98,10 @@ namespace Meldemex.Core.AppCommon
                     bitmapBuffer = new byte[size];
                     if (DefaultLogger.IsDebugEnabled(LogName))
                     {
-                        var str = GetPointerAddress(bitmapBuffer);
+                        var pointerAddress = GetPointerAddress(bitmapBuffer);
                         lock (MemoryPoolLockObject)
                         {
-                            LogDebugFormat(AllocateLogString, size, str, MemoryPools.Count,
+                            LogDebugFormat(AllocateLogString, size, pointerAddress, MemoryPools.Count,
                                                             MemoryPools.Select(x => x.Length).Join(", "), info);
                         }
                     }
@@ -115,9 +115,9 @@ namespace Meldemex.Core.AppCommon
 
                 break;
             }
-            if (maxCount > 1)
+            if (attemptCount > 1)
             {
-                LogDebugFormat("Num of times took to allocate bytebuffer: " + maxCount);
+                LogDebugFormat("Num of times took to allocate bytebuffer: " + attemptCount);
             }
             // Still null here only when all 50 attempts threw, since any successful allocation
             // breaks out of the loop.
@@ -134,13 +134,13 @@ namespace Meldemex.Core.AppCommon
                     bitmapBuffer = new byte[size];
                     if (DefaultLogger.IsDebugEnabled(LogName))
                     {
-                        var str = GetPointerAddress(bitmapBuffer);
+                        var pointerAddress = GetPointerAddress(bitmapBuffer);
                         lock (MemoryPoolLockObject)
                         {
                             LogDebugFormat(
                                                        "2nd attempt, Allocating byte array of size: {0} ({1}), Current buffer count: {2}, {3}",
                                                        size,
-                                                       str, MemoryPools.Count, MemoryPools.Select(x => x.Length).Join(", "));
+                                                       pointerAddress, MemoryPools.Count, MemoryPools.Select(x => x.Length).Join(", "));
                         }
                     }
                     return bitmapBuffer;

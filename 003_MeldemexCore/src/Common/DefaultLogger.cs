@@ -8,11 +8,11 @@ namespace Meldemex.Core.Common
     /// </summary>
     public class DefaultLogger
     {
-        public static void Debug(string logNa, string clearingMemoryGcCollect)
+        public static void Debug(string logName, string message)
         {
         }
 
-        public static void DebugFormat(string logNa, string usingMemoryPoolForByteArrayOfSizePointerAddr, params object[] args)
+        public static void DebugFormat(string logName, string format, params object[] args)
         {
         }
 
@@ -24,15 +24,15 @@ namespace Meldemex.Core.Common
             return false;
         }
 
-        public static void Info(string logName, string s)
+        public static void Info(string logName, string message)
         {
         }
 
-        public static void Error(string logName, string p1)
+        public static void Error(string logName, string message)
         {
         }
 
-        public static void Error(string logName, Exception ex, string p1)
+        public static void Error(string logName, Exception ex, string message)
         {
         }
 
@@ -40,7 +40,7 @@ namespace Meldemex.Core.Common
         {
         }
 
-        public static void Warn(string logName, string s)
+        public static void Warn(string logName, string message)
         {
         }
     }

@@ -322,9 +322,7 @@ namespace Meldemex.Core.Common.Windows
 
             try
             {
-                // 2 and 0 are the interactive logon type and default provider, the same values as
-                // the named constants.
-                if (!NativeMethods.LogonUser(userName, domainName, password, 2, 0, ref tokenHandle))
+                if (!NativeMethods.LogonUser(userName, domainName, password, LOGON32_LOGON_INTERACTIVE, LOGON32_PROVIDER_DEFAULT, ref tokenHandle))
                 {
                     int error = Marshal.GetLastWin32Error();
                     DefaultLogger.Debug(LogName, "LogonUser() failed with error code: " + error);
@@ -407,7 +405,7 @@ namespace Meldemex.Core.Common.Windows
                 }
 
                 // Creates a new access token that duplicates one already in place
-                if (DuplicateToken(token, 2, ref tokenDuplicate) == 0)
+                if (DuplicateToken(token, SecurityImpersonation, ref tokenDuplicate) == 0)
                 {
                     ThrowWin32Exception("DuplicateToken() failed.");
                     return null;

@@ -115,16 +115,16 @@ namespace Meldemex.Core.Common.XmlSerialization
             }
 
             // Parsed back into a document only so the root element can be renamed before saving.
-            var root = XDocument.Parse(sb.ToString());
+            var document = XDocument.Parse(sb.ToString());
 
             // With no name given the root stays "ArrayOf" plus T's element name, which
             // DeserializeList reads back unchanged.
             if (rootNodeName != null)
             {
-                root.Root.Name = rootNodeName;
+                document.Root.Name = rootNodeName;
             }
 
-            root.Save(filePath);
+            document.Save(filePath);
         }
 
         public void SerializeToFile(T theObject, string filePath)
