@@ -579,8 +579,8 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
         /// </summary>
         private bool? AttemptOpenFileInOtherProgram(string filePath, string programPathRelativeTo, string programDescription, XmlException e)
         {
-            var pathToEditPlus3 = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), programPathRelativeTo);
-            var exists = File.Exists(pathToEditPlus3);
+            var programPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), programPathRelativeTo);
+            var exists = File.Exists(programPath);
             if (!exists)
             {
                 return null;
@@ -593,7 +593,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
                 {
                     StartInfo =
                     {
-                        FileName = pathToEditPlus3,
+                        FileName = programPath,
                         Arguments = "\"" + filePath + "\""
                     }
                 };
@@ -751,11 +751,11 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
 
                 // Draw text using TextRenderer.DrawText (GDI)
                 string drawText = String.Format("{0}", e.FormattedValue);
-                Size sizeF = TextRenderer.MeasureText(drawText, e.CellStyle.Font);
+                Size textSize = TextRenderer.MeasureText(drawText, e.CellStyle.Font);
                 // Text that does not fit is right-aligned, so the end of the logger name stays
                 // visible. For example, text measured at 200 px in a 148 px rect is drawn
                 // right-aligned and clipped on the left.
-                TextFormatFlags flags = sizeF.Width <= rect.Width ? TextFormatFlags.Default : TextFormatFlags.Right | TextFormatFlags.VerticalCenter;
+                TextFormatFlags flags = textSize.Width <= rect.Width ? TextFormatFlags.Default : TextFormatFlags.Right | TextFormatFlags.VerticalCenter;
                 TextRenderer.DrawText(e.Graphics, drawText, e.CellStyle.Font, rect, e.CellStyle.ForeColor, flags);
                 // Handled stops the grid from painting the content a second time on top.
                 e.Handled = true;
@@ -902,9 +902,9 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
                     var tempPath = IOHelper.GetTempFolderPath(true, null);
                     var zipFile = new ZipFile(filePath);
                     zipFile.ExtractAll(tempPath);
-                    var first = Directory.GetFiles(tempPath).Where(x => x.EndsWithIgnoreCaseTrim(".xml"));
+                    var xmlFiles = Directory.GetFiles(tempPath).Where(x => x.EndsWithIgnoreCaseTrim(".xml"));
                     results = new List<LogEvent>();
-                    foreach (var f in first)
+                    foreach (var f in xmlFiles)
                     {
                         results.AddRange(FilterFile(f, searchText, filePath, rememberedLines));
                     }
@@ -934,10 +934,10 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
         /// rows that contain both. Rows listed in rememberedLines survive the logger filters but
         /// not the thread or level filters.
         /// </summary>
-        private static IEnumerable<LogEvent> FilterRows(IList<LogEvent> dataTable, string logger, string thread, IList<string> logLevels = null, IList<int> rememberedLines = null)
+        private static IEnumerable<LogEvent> FilterRows(IList<LogEvent> logEvents, string logger, string thread, IList<string> logLevels = null, IList<int> rememberedLines = null)
         {
             bool forceCheckForLogLevels = logLevels != null && logLevels.Any();
-            var rows = dataTable.AsEnumerable();
+            var rows = logEvents.AsEnumerable();
             // With no level list and a logger and thread that are each empty or "ALL", the input
             // is returned unfiltered.
             if (!forceCheckForLogLevels && (logger.IsNullOrWhiteSpace() || logger.EqualsIgnoreCase("ALL")) && (thread.IsNullOrWhiteSpace() || thread.EqualsIgnoreCase("ALL")))
@@ -1034,9 +1034,9 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
             if (multiplyNumber > 1.0f) // don't make it smaller
             {
                 var width = dataGridView1.Columns.GetColumnsWidth(DataGridViewElementStates.Displayed);
-                double threePercentWider = dataGridView1.Width * .95;
+                double ninetyFivePercentOfWidth = dataGridView1.Width * .95;
                 // multiple the current width by next multiply number to see if it would be more than the number so you don't go too large
-                if (multiplyNumber < 1 || width * multiplyNumber < threePercentWider)
+                if (multiplyNumber < 1 || width * multiplyNumber < ninetyFivePercentOfWidth)
                 {
                     for (int i = 0; i < dataGridView1.Columns.Count; i++)
                     {
@@ -1074,7 +1074,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
                     parsedDate = (DateTime)val;
                     e.Value = (this._currentTimeZone == null ? parsedDate.ToLocalTime() : TimeZoneInfo.ConvertTime(parsedDate, this._currentTimeZone)).ToString(DateFormat);
                 }
-                else if ((val = e.Value) is long)
+                else if (val is long)
                 {
                     var theUnixTime = (long)val;
                     e.Value = (this._currentTimeZone == null ? FromUnixTime(theUnixTime) : TimeZoneInfo.ConvertTime(FromUnixTime(theUnixTime), this._currentTimeZone)).ToString(DateFormat);
@@ -1143,8 +1143,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
 
                     contextMenu.MenuItems.Add(new MenuItem("Remember Lines With Logger + Message", delegate
                     {
-                        var selectedRowsTemp = GetSelectedRows(checkCellsToo: true);
-                        AddRememberedLines(selectedRowsTemp);
+                        AddRememberedLines(GetSelectedRows(checkCellsToo: true));
                     }));
                     contextMenu.MenuItems.Add(new MenuItem("Remember Line With User Comment", delegate
                     {
@@ -1214,20 +1213,20 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
             }
         }
 
-        private void AddRememberedLines(IEnumerable<LogEvent> selectedRowsTemp)
+        private void AddRememberedLines(IEnumerable<LogEvent> logEvents)
         {
-            if (selectedRowsTemp == null)
+            if (logEvents == null)
             {
                 return;
             }
 
-            var selectedRows = selectedRowsTemp.ToList();
-            if (!selectedRows.Any())
+            var rows = logEvents.ToList();
+            if (!rows.Any())
             {
                 return;
             }
 
-            selectedRows.Where(x => x != null).ForEach(AddRememberedLine);
+            rows.Where(x => x != null).ForEach(AddRememberedLine);
         }
 
         private void AddRememberedLine(LogEvent currentRow)
@@ -1331,9 +1330,9 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
             FilteredByThread?.Invoke(this, thread);
         }
 
-        private void OnFilteredByLogger(string thread)
+        private void OnFilteredByLogger(string logger)
         {
-            FilteredByLogger?.Invoke(this, thread);
+            FilteredByLogger?.Invoke(this, logger);
         }
 
         private LogEvent GetSelectedRow()

@@ -149,7 +149,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
       {
         RememberedLinesForm x => x.LogForm,
         LogForm x => x,
-        _ => (LogForm?)null
+        _ => null
       };
 
     private AcquisitionCalculatedTimesResultsForm? ActiveAcqResultsForm =>
@@ -263,7 +263,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
         this.toolStrip1.Items.Add(this._currentTimeZoneToolStripLabel);
       }
 
-      this._currentTimeZoneToolStripLabel.Text = $"{"   Time Zone:"} {timeZoneInfo}";
+      this._currentTimeZoneToolStripLabel.Text = $"   Time Zone: {timeZoneInfo}";
     }
 
     private void HandleMainFormLoad(object? sender, EventArgs e)
@@ -902,7 +902,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
       this.HandleFilterLoggerToolStripButtonClick(sender, null);
     }
 
-    private void HandleCalculate3XGridSuppressionTimesToolStripMenuItemClicHandleGridSuppressionTimesToolStripMenuItemClick(object? sender, EventArgs e)
+    private void HandleCalculate3XGridSuppressionTimesToolStripMenuItemClick(object? sender, EventArgs e)
     {
       this.ActiveLogForm?.CalculateTimes(new List<string> { "Begin Grid Suppression" },
                                          new List<string> { "Finished Grid Suppression" },
@@ -958,7 +958,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
         Cursor.Current = Cursors.WaitCursor;
         var search = LogForm.SearchFolder(folderToSearch, this.loggerToolStripComboBox.Text);
         var logEvents = new List<LogEvent>();
-        search.ForEach(x => { x.FilePath = x.FilePath; logEvents.Add(x); });
+        search.ForEach(x => logEvents.Add(x));
         this.OpenLogForm(null, logEvents);
       }
       catch (Exception exception)
@@ -1668,7 +1668,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
       this.xGridSuppressionTimesToolStripMenuItem.Size = new Size(502, 22);
       this.xGridSuppressionTimesToolStripMenuItem.Text = "3.x Grid Suppression Times";
       this.xGridSuppressionTimesToolStripMenuItem.Click +=
-        this.HandleCalculate3XGridSuppressionTimesToolStripMenuItemClicHandleGridSuppressionTimesToolStripMenuItemClick;
+        this.HandleCalculate3XGridSuppressionTimesToolStripMenuItemClick;
 
       // xDetectGridLinespartOfGridSuppressionToolStripMenuItem
       this.xDetectGridLinespartOfGridSuppressionToolStripMenuItem.Name = "xDetectGridLinespartOfGridSuppressionToolStripMenuItem";

@@ -17,14 +17,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
       {
          get
          {
-            var endRow = EndRow;
-            var endValue = endRow.Timestamp;
-
-            var startRow = StartRow;
-            var startValue = startRow?.Timestamp ?? DateTime.MinValue;
-
-            var result = endValue.Subtract(startValue);
-            return result.TotalMilliseconds;
+            return EndRow.Timestamp.Subtract(StartRow?.Timestamp ?? DateTime.MinValue).TotalMilliseconds;
          }
       }
 

@@ -129,16 +129,16 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
                var acqRange = new AcquisitionRangeResult(range.Index, range.StartRow, range.EndRow);
                results.Add(acqRange);
 
-               var start = FindMessage(acquisitionRows, downloadStart + 1, "Starting correction");
+               var correctionStart = FindMessage(acquisitionRows, downloadStart + 1, "Starting correction");
                var finishAcqStart = FindMessage(acquisitionRows, downloadStart + 1, "FinishAcquisition start");
                if (finishAcqStart >= 0)
                {
                   // Zero is treated as not found as well, but index 0 cannot occur because the
                   // search starts after downloadStart.
-                  if (start > 0)
+                  if (correctionStart > 0)
                   {
-                     acqRange.Num01DownloadRange = new RangeResult(0, acquisitionRows[downloadStart], acquisitionRows[start]);
-                     acqRange.Num02CorrectionRange = new RangeResult(0, acquisitionRows[start], acquisitionRows[finishAcqStart]);
+                     acqRange.Num01DownloadRange = new RangeResult(0, acquisitionRows[downloadStart], acquisitionRows[correctionStart]);
+                     acqRange.Num02CorrectionRange = new RangeResult(0, acquisitionRows[correctionStart], acquisitionRows[finishAcqStart]);
                   }
                   else
                   {
