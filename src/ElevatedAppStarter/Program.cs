@@ -119,7 +119,7 @@ namespace ElevatedAppStarter
             Logger.LogMessage($"Is current user admin: {isAdmin}");
             if (!isAdmin)
             {
-                Logger.LogMessage($"Check again using IsAdministratorNoCache");
+                Logger.LogMessage("Check again using IsAdministratorNoCache");
                 try
                 {
                     isAdmin = IsAdministratorNoCache(WindowsIdentity.GetCurrent().Name);

@@ -411,12 +411,12 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
                 }
 
                 int? rowIndex = null;
-                var breadCrumbRows = logEventBindingSource.DataSource as IEnumerable<LogEvent>;
-                if (breadCrumbRows != null)
+                var boundRows = logEventBindingSource.DataSource as IEnumerable<LogEvent>;
+                if (boundRows != null)
                 {
-                    var asList = breadCrumbRows.ToList();
+                    var asList = boundRows.ToList();
                     int index = 0;
-                    foreach (var crumbRow in asList)
+                    foreach (var boundRow in asList)
                     {
                         // The bound list is in grid order, so its index is the grid index.
                         if (index >= row)

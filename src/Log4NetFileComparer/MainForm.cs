@@ -985,7 +985,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
     /// </summary>
     public void ShowFile(string filePath, int rowNumber)
     {
-      var tempFilePathForAFile = filePath;
+      var filePathToOpen = filePath;
       foreach (Form form in this.MdiChildren)
       {
         if (form is LogForm logForm)
@@ -1015,14 +1015,14 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
         var tempFilePath = Path.Combine(tempFolder, splits[1]);
         if (File.Exists(tempFilePath))
         {
-          tempFilePathForAFile = IOHelper.GetTempFileName(".xml");
+          filePathToOpen = IOHelper.GetTempFileName(".xml");
           // The entry is moved out of the extraction folder before that folder is deleted, so the
           // copy survives the cleanup.
-          File.Move(tempFilePath, tempFilePathForAFile);
+          File.Move(tempFilePath, filePathToOpen);
           IOHelper.DeleteDirectoryWithNoExceptionsThrown(tempFolder);
           // Recorded so a later request for the same zipped entry matches the LogForm already
           // opened from this temp file instead of extracting again.
-          this._unzippedFilesToTempFilePathDict[filePath] = tempFilePathForAFile;
+          this._unzippedFilesToTempFilePathDict[filePath] = filePathToOpen;
         }
         else
         {
@@ -1032,7 +1032,7 @@ namespace Meldemex.Core.Utilities.Log4NetFileComparer
         }
       }
 
-      this.OpenLogForm(tempFilePathForAFile).GoToRowNumber(rowNumber, false);
+      this.OpenLogForm(filePathToOpen).GoToRowNumber(rowNumber, false);
     }
 
     private void HandleLoggerToolStripComboBoxClick(object? sender, EventArgs e)
